@@ -27,6 +27,7 @@ public class StoryManager : MonoBehaviour
 	private int progression;
 	private int drunkness;
 	private int currentOddnessLevel;
+	private bool answerGiven;
 
 	public int score { get; private set; }
 	
@@ -81,6 +82,13 @@ public class StoryManager : MonoBehaviour
 	
 	public void GiveAnswer(bool right, int answerNumber)
 	{
+		// one answer a passage: further clicks while the feedback sound plays are ignored
+		if(answerGiven)
+		{
+			return;
+		}
+		answerGiven = true;
+
 		// every right answer increases the score, oddness level and drunkliness
 		if(right)
 		{
@@ -144,6 +152,7 @@ public class StoryManager : MonoBehaviour
 		// Waits for the clip chosen in GiveAnswer, so the coloured answer stays visible until the
 		// sound ends.
 		yield return new WaitForSeconds(audio.clip.length);
+		answerGiven = false;
 
 		// Resets every answer button to its starting colour before new text appears.
 		answerPanel.BroadcastMessage("ShowNextModule", SendMessageOptions.DontRequireReceiver);

@@ -62,6 +62,14 @@ public class JobTests
 		Assert.EndsWith("\npassage 0.0\n\n\nb\n", UnityEngine.Object.FindObjectOfType<ReportHolder>().GetReport());
 		Assert.Matches(@"passage \d\.1\n\n1: a RGBA\(1, 1, 1, 1\)\n2: b RGBA\(1, 1, 1, 1\)", screens);
 		Assert.Matches(@"passage \d\.2", Program.Click("2"));
+		// A second click while the first answer's sound plays counts once.
+		StoryManager manager = UnityEngine.Object.FindObjectOfType<StoryManager>();
+		AnswerMessanger answer = Player.loaded.First(g => g.name == "Answer2").GetComponent<AnswerMessanger>();
+		answer.NotifyStoryManager();
+		answer.NotifyStoryManager();
+		Player.Run(1);
+		Assert.Equal(3, manager.score);
+		Assert.Equal(3, Regex.Matches(UnityEngine.Object.FindObjectOfType<ReportHolder>().GetReport(), "passage").Count);
 	}
 
 	[Fact]
