@@ -54,9 +54,7 @@ public class TextModule : MonoBehaviour
 	
 	public string GetQuestion(int chapter, int oddness, int number)
 	{
-		string text;
-		text = questions[chapter, oddness, number];
-		string[] txtSplit = text.Split(new char[] {':'});
+		string[] txtSplit = questions[chapter, oddness, number].Split(new char[] {':'});
 		return txtSplit[0];
 	}
 
