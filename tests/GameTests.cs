@@ -5,13 +5,13 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// One test a job in ../shared/JOBS.md, through the start's scenes, and the rules they rest on.
-public class JobTests
+// Plays the scenes that Program builds, and checks what they show and the rules they rest on.
+public class GameTests
 {
 	private static readonly string Shipped = Path.Combine(AppContext.BaseDirectory, "Texts");
 
 	// The stand-in's state is static: each test begins from a fresh world.
-	public JobTests()
+	public GameTests()
 	{
 		Player.loaded.Clear();
 		Player.routines.Clear();
